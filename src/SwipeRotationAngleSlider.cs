@@ -5,21 +5,21 @@ public class SwipeRotationAngleSlider : MonoBehaviour
 {
     public GameObject text;
     private GameObject mainCamera;
-    private OldCameraMovement cameraMovement;
+    private CameraMovement cameraMovement;
     private Text txt;
 
     // Use this for initialization
     void Start()
     {
         mainCamera = GameObject.FindGameObjectWithTag("MainCamera");
-        cameraMovement = mainCamera.GetComponent<OldCameraMovement>();
+        cameraMovement = mainCamera.GetComponent<CameraMovement>();
 
         Slider mySlider = GetComponent<Slider>();
         mySlider.onValueChanged.AddListener((value) =>
         {
             // The camera component is looked up again on every change, so a component added after
             // Start is still picked up.
-            cameraMovement = mainCamera.GetComponent<OldCameraMovement>();
+            cameraMovement = mainCamera.GetComponent<CameraMovement>();
             if (cameraMovement != null)
             {
                 cameraMovement.swipeRotationAngle = value;
