@@ -136,6 +136,7 @@ public static class Player
             Animator animator = g.GetComponent<Animator>();
             if (animator != null && animator.stateName != null) Console.WriteLine("animator " + path + ": " + animator.stateName);
             MonoBehaviour animal = (MonoBehaviour)g.GetComponent<AnimalController>() ?? g.GetComponent<OldAnimalController>();
+            if (animal == null && animator == null && g.transform.parent == null && g.name.EndsWith("(Clone)")) Console.WriteLine("effect " + g.name);
             if (animal != null && camera != null)
             {
                 object state = animal.GetType().GetField("state", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(animal);

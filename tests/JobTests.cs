@@ -1,0 +1,206 @@
+using System.IO;
+using Xunit;
+
+public class JobTests
+{
+    [Fact]
+    public void LogoWaitsThenTitleStartsTheMusic()
+    {
+        using (Play play = new Play())
+        {
+            Assert.Contains("scene: Scenes/Logo", play.Do("wait 1.9", "show"));
+            string shown = play.Do("wait 0.5", "show");
+            Assert.Contains("scene: Scenes/Title", shown);
+            Assert.Contains("bgm playing", shown);
+            Assert.Contains("heard: BgmIntro, BgmLoop", shown);
+        }
+    }
+
+    [Fact]
+    public void TitlePressSkipsTheIntroThenFadesToTheMenu()
+    {
+        using (Play play = new Play())
+        {
+            string shown = play.Do("wait 2.5", "click StartButton", "wait 0.1", "show");
+            Assert.Contains("animator TitleUI: UITitleLoop", shown);
+            Assert.Contains("scene: Scenes/Title", shown);
+            Assert.Contains("scene: Scenes/Menu", play.Do("click StartButton", "wait 1.5", "show"));
+        }
+    }
+
+    [Fact]
+    public void CarouselMovesWrapsAndHidesLockedStages()
+    {
+        using (Play play = new Play())
+        {
+            string shown = play.ToMenu().Show();
+            Assert.Contains("image MenuUI/Header/StageName: StageName01", shown);
+            Assert.Contains("image MenuUI/Header/Level: Level01", shown);
+            Assert.Contains("button MenuUI/StartButton: takes clicks", shown);
+
+            shown = play.Do("click RightButton", "wait 1", "show");
+            Assert.Contains("image MenuUI/Header/StageName: StageNameUnknown", shown);
+            Assert.Contains("image MenuUI/Header/StageNumber: StageNumber02", shown);
+            Assert.DoesNotContain("Header/Level", shown);
+            Assert.DoesNotContain("MenuUI/StartButton", shown);
+            Assert.DoesNotContain("MenuUI/ShareButton", shown);
+
+            Assert.Contains("StageNumber: StageNumber10", play.Do("click LeftButton", "wait 1", "click LeftButton", "wait 1", "show"));
+            shown = play.Do("swipe 500 600 200 600 0.1", "wait 1", "show");
+            Assert.Contains("image MenuUI/Header/StageName: StageName01", shown);
+            Assert.Contains("button MenuUI/StartButton: takes clicks", shown);
+        }
+    }
+
+    const string RipeRight = "CatWhite\\(Clone\\) (RIPE|FALLING)";
+    const string RipeWrong = "Cat(Black|Tabby)\\(Clone\\) (RIPE|FALLING)";
+    static readonly string[] FourLevelsCleared =
+        { "levelClearState_0_0=1", "levelClearState_0_1=1", "levelClearState_0_2=1", "levelClearState_0_3=1", "playStartLevel_0=5" };
+
+    [Fact]
+    public void ClearingAStagesLastLevelUnlocksTheNextOnTheNextMenuVisit()
+    {
+        using (Play play = new Play(save: FourLevelsCleared))
+        {
+            play.StartRound().Do("click ForceClearButton", "wait 5");
+            string shown = play.Show();
+            Assert.Contains("button SuccessUI/Choice/TapButton: takes clicks", shown);
+            Assert.DoesNotContain("NextButton", shown);
+
+            shown = play.Do("click TapButton", "wait 2", "show");
+            Assert.Contains("scene: Scenes/Menu", shown);
+            Assert.Contains("animator StageSelect/Center/Stage01", shown);
+            shown = play.Do("wait 5", "show");
+            Assert.Contains("animator StageSelect/Center/Stage02: StageLoop", shown);
+            Assert.Contains("image MenuUI/Header/StageName: StageName02", shown);
+            Assert.Contains("button MenuUI/StartButton: takes clicks", shown);
+            Assert.True(SequenceManager.Instance.GetStageUnlockStates(2));
+
+            play.Do("click SystemButton", "wait 0.5", "click CloseButton", "wait 0.5");
+            Assert.Contains("stageUnlockState_1=1", play.Prefs);
+            Assert.Contains("stageSelection=2", play.Prefs);
+        }
+    }
+
+    [Fact]
+    public void StartButtonStartsTheSelectedStageAtItsStartLevel()
+    {
+        using (Play play = new Play(save: "playStartLevel_0=3"))
+        {
+            Assert.Contains("nothing took the click", play.ToMenu().Do("click RightButton", "wait 1", "click StartButton"));
+            Assert.Contains("scene: Scenes/Menu", play.Do("wait 2", "show"));
+
+            string shown = play.Do("click LeftButton", "wait 1", "click StartButton", "wait 1.5", "show");
+            Assert.Contains("scene: Scenes/Game", shown);
+            Assert.DoesNotContain("camera at (0.0, 5.0, -20.0)", shown);
+            shown = play.Do("wait 2", "show");
+            Assert.Contains("camera at (0.0, 5.0, -20.0)", shown);
+            Assert.Contains("image StartUI/Mission/Cats1/Cat1: CatWhite", shown);
+            Assert.Equal(4, Play.Digits(shown, "StartUI/Mission/ClearScore"));
+            Assert.Contains("button StartUI/Mission/MissionStartButton: takes clicks", shown);
+            Assert.Contains("image HeaderUI/Level: Level03", play.Do("click MissionStartButton", "wait 1", "show"));
+        }
+    }
+
+    [Fact]
+    public void SystemMenuMutesSavesShowsCreditsAndTheEnding()
+    {
+        using (Play play = new Play(save: "clearCount=1"))
+        {
+            string shown = play.ToMenu().Do("click SystemButton", "wait 0.5", "toggle BgmToggle", "toggle SeToggle", "show");
+            Assert.Contains("bgm muted: yes, se muted: yes", shown);
+            Assert.Contains("button SystemUI/EndingButton: takes clicks", shown);
+            Assert.Contains("button MenuUI/StartButton: no clicks", shown);
+            Assert.Contains("animator SystemUI: Credits", play.Do("click CreditsButton", "wait 0.5", "show"));
+            Assert.Contains("animator SystemUI: SystemIdle", play.Do("click CreditsCloseButton", "wait 0.5", "show"));
+
+            shown = play.Do("click CloseButton", "wait 0.5", "show");
+            Assert.Contains("bgmEnabled=0", play.Prefs);
+            Assert.Contains("seEnabled=0", play.Prefs);
+            Assert.Contains("button MenuUI/StartButton: takes clicks", shown);
+            Assert.Contains("StageNumber: StageNumber02", play.Do("swipe 500 600 200 600 0.1", "wait 1", "show"));
+
+            Assert.Contains("scene: Scenes/End", play.Do("click SystemButton", "wait 0.5", "click EndingButton", "wait 2", "show"));
+        }
+    }
+
+    [Fact]
+    public void EndingButtonStaysHiddenBeforeAFullClear()
+    {
+        using (Play play = new Play())
+        {
+            Assert.DoesNotContain("EndingButton", play.ToMenu().Do("click SystemButton", "wait 0.5", "show"));
+        }
+    }
+
+    [Fact]
+    public void ShareCapturesAScreenshotAndHandsOnTheText()
+    {
+        using (Play play = new Play())
+        {
+            string log = play.ToMenu().Do("click ShareButton", "click ShareButton", "wait 2");
+            string image = Path.Combine(play.DataPath, "images", "image.png");
+            Assert.Contains("Share sheet: Level 01 / ボンボン島 #きになる猫 | http://catgames.example/kineco | " + image, log);
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(log, "Share sheet"));
+            Assert.True(new FileInfo(image).Length > 0);
+        }
+    }
+
+    [Fact]
+    public void RoundSpawnsGrowsAndHarvestsRightCats()
+    {
+        using (Play play = new Play())
+        {
+            play.StartRound();
+            Assert.True(play.TapAnimal("CatWhite\\(Clone\\) GROWNING"));
+            string shown = play.Do("wait 1", "show");
+            Assert.Contains("heard: Ignore", shown);
+            Assert.Equal(0, Play.Digits(shown, "HeaderUI/Score"));
+
+            Assert.True(play.TapAnimal(RipeRight));
+            shown = play.Do("wait 1", "show");
+            Assert.Equal(1, Play.Digits(shown, "HeaderUI/Score"));
+            Assert.Contains("effect ScoreEffect(Clone)", shown);
+        }
+    }
+
+    [Fact]
+    public void ClearingALevelSavesItAndOffersTheNextLevel()
+    {
+        using (Play play = new Play())
+        {
+            play.StartRound();
+            Assert.True(play.TapAnimal(RipeRight));
+            Assert.True(play.TapAnimal(RipeRight));
+            string shown = play.Do("wait 5", "show");
+            Assert.Equal(2, Play.Digits(shown, "SuccessUI/SuccessPanel/Score"));
+            Assert.Contains("image SuccessUI/SuccessPanel/Stage: Stage01", shown);
+            Assert.Contains("image SuccessUI/SuccessPanel/Level: Level01", shown);
+            Assert.Contains("image SuccessUI/SuccessPanel/Cats1/Cat1: CatWhite", shown);
+            Assert.Contains("levelClearState_0_0=1", play.Prefs);
+            Assert.Contains("playStartLevel_0=2", play.Prefs);
+
+            shown = play.Do("click NextButton", "wait 3", "show");
+            Assert.Equal(3, Play.Digits(shown, "StartUI/Mission/ClearScore"));
+            Assert.Contains("Ad: interstitial shown",
+                play.Do("click MissionStartButton", "wait 1", "click ForceClearButton", "wait 5", "click QuitButton", "wait 2"));
+            Assert.Contains("scene: Scenes/Menu", play.Show());
+        }
+    }
+
+    [Fact]
+    public void ClearingTheLastStageFadesIntoTheEndingAndCountsAFullClear()
+    {
+        string[] save = new string[46];
+        for (int i = 0; i < 45; i++) save[i] = "levelClearState_" + (i / 5) + "_" + (i % 5) + "=1";
+        save[45] = "playStartLevel_9=5";
+        using (Play play = new Play(save: save))
+        {
+            play.ToMenu().Do("click LeftButton", "wait 1", "click StartButton", "wait 3", "click MissionStartButton", "wait 1",
+                "click ForceClearButton", "wait 5", "click TapButton", "wait 2");
+            Assert.Contains("clearCount=1", play.Prefs);
+            Assert.True(AudioManager.Instance.bgmAudioSource.volume < 1f);
+            Assert.Contains("scene: Scenes/End", play.Do("wait 5", "show"));
+        }
+    }
+}
