@@ -14,10 +14,11 @@ public static class Player
 {
     const float FrameTime = 1f / 60f;
 
-    public static void Start(string scene)
+    // Random is seeded the same way each start, so that typed runs repeat.
+    public static void Start(string scene, int seed = 3)
     {
         Scenes.Register();
-        Host.Start(scene);
+        Host.Start(scene, seed);
     }
 
     static void Frame(bool pressed, Vector2 position)

@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 public class JobTests
@@ -201,6 +203,236 @@ public class JobTests
             Assert.Contains("clearCount=1", play.Prefs);
             Assert.True(AudioManager.Instance.bgmAudioSource.volume < 1f);
             Assert.Contains("scene: Scenes/End", play.Do("wait 5", "show"));
+            Assert.Contains("scene: Scenes/End", play.Do("click EndButton", "wait 1", "show"));
+            Assert.Contains("scene: Scenes/Logo", play.Do("wait 8", "click EndButton", "wait 2", "show"));
+        }
+    }
+
+    [Fact]
+    public void WrongTapEndsTheRoundWithRetryQuitAndShare()
+    {
+        using (Play play = new Play())
+        {
+            Assert.True(play.StartRound().TapAnimal(RipeWrong));
+            string shown = play.Do("wait 2.5", "show");
+            Assert.Contains("Mistap", shown);
+            Assert.Contains("image FailureUI/FailurePanel/Stage: Stage01", shown);
+            Assert.Contains("image FailureUI/FailurePanel/Level: Level01", shown);
+            Assert.Contains("image FailureUI/FailurePanel/Cats1/Cat1: CatWhite", shown);
+            Assert.DoesNotContain("RetryButton", shown);
+
+            Assert.Contains("button FailureUI/Choice/RetryButton: takes clicks", play.Do("tap 10 10", "wait 0.5", "show"));
+            Assert.Contains("Share sheet: Level 01", play.Do("click ShareButton", "wait 2"));
+            Assert.Contains("button StartUI/Mission/MissionStartButton: takes clicks", play.Do("click RetryButton", "wait 3", "show"));
+
+        }
+        using (Play play = new Play())
+        {
+            Assert.True(play.StartRound().TapAnimal(RipeWrong));
+            Assert.Contains("Ad: interstitial shown", play.Do("wait 5", "click QuitButton", "wait 2"));
+            Assert.Contains("scene: Scenes/Menu", play.Show());
+        }
+    }
+
+    [Fact]
+    public void SplashdownShowsTheFailingCatThenRetriesOrLeaves()
+    {
+        using (Play play = new Play())
+        {
+            play.StartRound().Do("wait 10");
+            string shown = play.Show();
+            Assert.Contains("scene: Scenes/Failure01", shown);
+            Assert.Contains("animator AnimalLocator/CatWhite(Clone): Fail", shown);
+            Assert.Contains("image FailureUI/FailurePanel/Stage: Stage01", shown);
+            Assert.Contains("image FailureUI/FailurePanel/Cats1/Cat1: CatWhite", shown);
+            Assert.Contains("image FailureUI/FailurePanel/Score0: Number0", shown);
+            Assert.Contains("Share sheet: Level 01", play.Do("wait 1.5", "click ShareButton", "wait 2"));
+
+            shown = play.Do("click RetryButton", "wait 3", "show");
+            Assert.Contains("scene: Scenes/Game", shown);
+            Assert.Contains("button StartUI/Mission/MissionStartButton: takes clicks", shown);
+            play.Do("click MissionStartButton", "wait 11", "wait 1.5", "click QuitButton", "wait 2");
+            Assert.Contains("scene: Scenes/Menu", play.Show());
+        }
+    }
+
+    [Fact]
+    public void PauseStopsTimeUntilResume()
+    {
+        using (Play play = new Play())
+        {
+            play.StartRound().Do("wait 2");
+            Assert.Contains("nothing took the click", play.Do("click ResumeButton"));
+            string paused = play.Do("click PauseButton", "wait 0.1", "click PauseButton", "wait 1", "show");
+            Assert.Contains("button PauseUI/ResumeButton: takes clicks", paused);
+            Assert.Equal(0f, UnityEngine.Time.timeScale);
+            Assert.False(play.TapAnimal(RipeRight, 0f) && play.Show().Contains("Score0: Number1"));
+            Assert.Equal(Animals(paused), Animals(play.Do("wait 3", "show")));
+
+            Assert.NotEqual(Animals(paused), Animals(play.Do("click ResumeButton", "wait 3", "show")));
+            Assert.Equal(1f, UnityEngine.Time.timeScale);
+        }
+    }
+
+    static string Animals(string shown)
+    {
+        return string.Join("\n", shown.Split('\n').Where(l => l.StartsWith("animal ")));
+    }
+
+    [Fact]
+    public void SwipeTurnsTheCameraAndAFlickSpinsOnToAStop()
+    {
+        using (Play play = new Play())
+        {
+            Assert.Contains("turned 0 degrees", play.StartRound().Show());
+            Assert.Contains("turned 40 degrees", play.Do("swipe 200 100 400 100 1", "wait 0.1", "show"));
+            string spinning = play.Do("swipe 200 100 400 100 0.1", "show");
+            string stopped = play.Do("wait 2", "show");
+            Assert.NotEqual(Turn(spinning), Turn(stopped));
+            Assert.True(Turn(stopped) > 80);
+            Assert.Equal(Turn(stopped), Turn(play.Do("wait 1", "show")));
+        }
+    }
+
+    static int Turn(string shown)
+    {
+        return int.Parse(System.Text.RegularExpressions.Regex.Match(shown, "turned (-?\\d+) degrees").Groups[1].Value);
+    }
+
+    [Fact]
+    public void EndingFromTheMenuCanBeSkippedBackToTheLogo()
+    {
+        using (Play play = new Play(save: "clearCount=1"))
+        {
+            play.ToMenu().Do("click SystemButton", "wait 0.5", "click EndingButton", "wait 2");
+            string log = play.Do("click EndButton", "wait 2", "show");
+            Assert.Contains("Ad: interstitial shown", log);
+            Assert.Contains("scene: Scenes/Logo", log);
+        }
+    }
+
+    [Fact]
+    public void ProgressAndSoundSettingsLastAcrossRuns()
+    {
+        string data;
+        using (Play play = new Play())
+        {
+            data = play.DataPath;
+            play.StartRound().Do("click ForceClearButton", "wait 5", "click QuitButton", "wait 3",
+                "click SystemButton", "wait 0.5", "toggle BgmToggle", "click CloseButton", "wait 0.5");
+        }
+        using (Play play = new Play(dataPath: data))
+        {
+            string shown = play.ToMenu().Show();
+            Assert.Contains("image MenuUI/Header/Level: Level02", shown);
+            Assert.Contains("bgm muted: yes", shown);
+        }
+    }
+
+    [Fact]
+    public void StageTableComesFromTheUrlWhenOneIsSet()
+    {
+        using (TableServer server = new TableServer(StageTable.Text.Replace("1,1,2,", "1,1,9,")))
+        using (Play play = new Play())
+        {
+            Environment.SetEnvironmentVariable("STAGE_SETTINGS_URL", server.Url);
+            string shown = play.EnterGame() + play.Show();
+            Assert.Contains("Successfully loaded data from " + server.Url, shown);
+            Assert.Equal(9, Play.Digits(shown, "StartUI/Mission/ClearScore"));
+        }
+    }
+
+    [Fact]
+    public void DebugWindowOverridesProgressAndTunesTheGame()
+    {
+        using (Play play = new Play())
+        {
+            Environment.SetEnvironmentVariable("STAGE_SETTINGS_URL", "http://127.0.0.1:" + TableServer.FreePort() + "/");
+            play.EnterGame();
+            Assert.Contains("text DebugWindow/DebugText: Could not download data from", play.Do("click MissionStartButton", "wait 1", "show"));
+
+            play.Do("toggle ImmortalToggle");
+            Assert.True(play.TapAnimal(RipeWrong));
+            Assert.Contains("scene: Scenes/Game", play.Do("wait 3", "show"));
+            Assert.DoesNotContain("FailurePanel", play.Show());
+
+            string shown = play.Do("slide SwipeSlider 0.5", "swipe 200 100 300 100 1", "show");
+            Assert.Contains("text DebugWindow/SwipeLabel: 0.5", shown);
+            Assert.Contains("turned 50 degrees", shown);
+
+            shown = play.Do("slide ClearedStageSlider 3", "slide ClearedLevelSlider 2", "click SetClearedButton", "show");
+            Assert.Contains("text DebugWindow/ClearedStageText: 3", shown);
+            Assert.Contains("levelClearState_2_1=1", play.Prefs);
+            Assert.Contains("levelClearState_2_2=0", play.Prefs);
+            Assert.Contains("playStartLevel_2=3", play.Prefs);
+            Assert.Contains("stageUnlockState_3=0", play.Prefs);
+
+            play.Do("click DeleteSaveButton");
+            Assert.Equal("", play.Prefs.Trim());
+            Assert.Contains("image SuccessUI/SuccessPanel/Level: Level01", play.Do("click ForceClearButton", "wait 3", "show"));
+        }
+    }
+
+    [Fact]
+    public void SoundFollowsTheSettingsAndTapsGiveFeedback()
+    {
+        using (Play play = new Play(save: new[] { "bgmEnabled=0", "seEnabled=0" }))
+        {
+            string shown = play.ToMenu().Do("tap 100 100", "show");
+            Assert.Contains("bgm playing, bgm muted: yes, se muted: yes", shown);
+            Assert.DoesNotContain("heard", shown);
+            Assert.Contains("effect TouchEffect(Clone)", shown);
+
+            play.Do("click StartButton", "wait 3", "click MissionStartButton", "wait 1");
+            Assert.True(GameManager.Instance.GetComponent<UnityEngine.AudioSource>().mute);
+            Assert.True(play.TapAnimal(RipeRight));
+            shown = play.Do("wait 0.1", "show");
+            Assert.DoesNotContain("heard", shown);
+            Assert.DoesNotContain("effect TouchEffect(Clone)", shown);
+        }
+        using (Play play = new Play())
+        {
+            string shown = play.ToMenu().Do("show", "click LeftButton", "show");
+            Assert.Contains("heard: ButtonClick", shown);
+            Assert.Contains("effect ButtonClickedEffect(Clone)", shown);
+        }
+    }
+
+    [Fact]
+    public void PrototypeTitleTapLoadsTheLevel()
+    {
+        using (Play play = new Play("Title"))
+        {
+            string shown = play.Do("tap 360 640", "show");
+            Assert.Contains("animator TitleLogo: TitlePressed", shown);
+            Assert.Contains("effect TouchEffect(Clone)", shown);
+            Assert.Contains("scene: Title", play.Do("wait 0.3", "show"));
+            Assert.Contains("scene: Level01", play.Do("wait 0.5", "show"));
+        }
+    }
+
+    [Fact]
+    public void PrototypeLevelScoresToTheTargetThenRaisesIt()
+    {
+        ScoreManager.targetScore = 10;
+        using (Play play = new Play("Title"))
+        {
+            play.Do("tap 360 640", "wait 1");
+            Assert.True(play.TapAnimal("CatWhite\\(Clone\\) GROWING"));
+            Assert.Contains("effect GrowingTouchEffect(Clone)", play.Show());
+            Assert.Contains("image UI/Target10: Number1", play.Show());
+            Assert.Contains("image UI/Target01: Number0", play.Show());
+            for (int i = 1; i <= 10; i++)
+            {
+                Assert.True(play.TapAnimal("CatWhite\\(Clone\\) GROWN"));
+                if (i < 10) Assert.Contains("image UI/Score01: Number" + i, play.Do("wait 0.1", "show"));
+            }
+            Assert.Contains("scene: Success", play.Do("wait 1.5", "show"));
+            Assert.Contains("image UI/Target01: Number1", play.Do("click NextButton", "wait 0.1", "show"));
+
+            Assert.True(play.TapAnimal("CatBlack\\(Clone\\) GROWN"));
+            Assert.Contains("scene: Failure", play.Do("wait 1", "show"));
+            Assert.Contains("scene: Title", play.Do("click TitleButton", "wait 0.1", "show"));
         }
     }
 }

@@ -56,6 +56,18 @@ public sealed class Play : IDisposable
         return this;
     }
 
+    // Enters the game scene from the menu and gives a stage table download real time to end.
+    public string EnterGame()
+    {
+        string log = ToMenu().Do("click StartButton", "wait 1");
+        for (int i = 0; i < 250 && !(StageSettings.Instance != null && StageSettings.Instance.IsReady()); i++)
+        {
+            System.Threading.Thread.Sleep(20);
+            log += Do("wait 0.02");
+        }
+        return log + Do("wait 2");
+    }
+
     // Taps the first animal of the show whose line matches, waiting up to the given seconds for one.
     public bool TapAnimal(string pattern, float seconds = 15f)
     {
