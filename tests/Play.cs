@@ -42,6 +42,8 @@ public sealed class Play : IDisposable
 
     public string Show() { return Do("show"); }
 
+    public string Output { get { return output.ToString(); } }
+
     public string Prefs { get { return File.ReadAllText(Path.Combine(DataPath, "PlayerPrefs.txt")); } }
 
     public Play ToMenu()
