@@ -83,6 +83,10 @@ public static class Player
         {
             Console.WriteLine("not a number: " + line);
         }
+        catch (Exception e)
+        {
+            Console.WriteLine("Exception: " + e.GetType().Name + ": " + e.Message);
+        }
     }
 
     static string PathOf(GameObject g)

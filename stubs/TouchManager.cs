@@ -23,8 +23,8 @@ public class FlickEventArgs : EventArgs
 public class TouchManager : MonoBehaviour
 {
     // A release at least flickDistance pixels from the press, within flickTime seconds, is a flick.
-    public float flickDistance = 50f;
-    public float flickTime = 0.5f;
+    const float flickDistance = 50f;
+    const float flickTime = 0.5f;
 
     public static TouchManager Instance { get; private set; }
 
