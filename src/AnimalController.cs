@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// One spawned animal: grows, stays ripe and tappable for ripeTime, then falls; it frees its spawn
-/// point once tapped or after falling for releaseTimeAfterFaliling.
+/// point once tapped, after falling for releaseTimeAfterFaliling, or on reaching the sea before that.
 /// </summary>
 public class AnimalController : MonoBehaviour {
 	enum STATE {
@@ -269,6 +269,11 @@ public class AnimalController : MonoBehaviour {
 	/// </summary>
 	public void Rot()
 	{
+        if (state == STATE.FALLING)
+        {
+            AnimalManager.Instance.ReleaseSpawnPoint(spawnPointIndex);
+        }
+
         state = STATE.ROTTEN;
         DestroySelf();
 

@@ -47,8 +47,10 @@ public class Social : MonoBehaviour {
             }
             string file = dir + "/" + imageFile;
 
-            // The capture path is relative, and the file is written some frames later, so the loop
-            // below polls until it can open it exclusively and it has a non-zero size.
+            // The capture path is relative, and the file is written some frames later, so an earlier
+            // image is deleted first and the loop below polls until it can open the new one exclusively
+            // and it has a non-zero size.
+            File.Delete(file);
             Application.CaptureScreenshot(imageFolder + "/" + imageFile);
 
             long filesize = 0;

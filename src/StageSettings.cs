@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// Difficulty values for one stage and level, one row of the settings table.
@@ -137,23 +138,23 @@ public class StageSettings : MonoBehaviour {
             int stage = int.Parse( items[index++] );
             int level = int.Parse( items[index++] );
 
-            // Parsing continues after this error, so an out-of-range row still reaches the array
-            // store below and throws there.
+            // An out-of-range row is skipped.
             if (stage < 1 || stage > numStages || level < 1 || level > numLevels) {
                 MyDebug.LogError( "invalid stage or level." );
                 success = false;
+                continue;
             }
 
             StageSetting stageSetting = new StageSetting();
             stageSetting.clearScore = int.Parse( items[index++] );
-            stageSetting.targetRate = float.Parse( items[index++] );
-            stageSetting.emptyRate = float.Parse( items[index++] );
+            stageSetting.targetRate = float.Parse( items[index++], CultureInfo.InvariantCulture );
+            stageSetting.emptyRate = float.Parse( items[index++], CultureInfo.InvariantCulture );
 
             stageSetting.targetAnimalNames = items[index++].Trim().Split( ';' );
             string[] targetAnimalRatesString = items[index++].Trim().Split( ';' );
             stageSetting.targetAnimalRates = new float[targetAnimalRatesString.Length];
             for (int i = 0; i < targetAnimalRatesString.Length; ++i) {
-                stageSetting.targetAnimalRates[i] = float.Parse( targetAnimalRatesString[i] );
+                stageSetting.targetAnimalRates[i] = float.Parse( targetAnimalRatesString[i], CultureInfo.InvariantCulture );
             }
             if (stageSetting.targetAnimalNames.Length != stageSetting.targetAnimalRates.Length) {
                 MyDebug.LogError( "length of target animal names is not equal to length of target animal rates." );
@@ -164,18 +165,18 @@ public class StageSettings : MonoBehaviour {
             string[] fakeAnimalRatesString = items[index++].Trim().Split( ';' );
             stageSetting.fakeAnimalRates = new float[fakeAnimalRatesString.Length];
             for (int i = 0; i < fakeAnimalRatesString.Length; ++i) {
-                stageSetting.fakeAnimalRates[i] = float.Parse( fakeAnimalRatesString[i] );
+                stageSetting.fakeAnimalRates[i] = float.Parse( fakeAnimalRatesString[i], CultureInfo.InvariantCulture );
             }
             if (stageSetting.fakeAnimalNames.Length != stageSetting.fakeAnimalRates.Length) {
                 MyDebug.LogError( "length of fake animal names is not equal to length of fake animal rates." );
                 success = false;
             }
 
-            stageSetting.spawnIntervalMin = float.Parse( items[index++] );
-            stageSetting.spawnIntervalMax = float.Parse( items[index++] );
-            stageSetting.growingTime = float.Parse( items[index++] );
-            stageSetting.ripeTime = float.Parse( items[index++] );
-            stageSetting.scale = float.Parse( items[index++] );
+            stageSetting.spawnIntervalMin = float.Parse( items[index++], CultureInfo.InvariantCulture );
+            stageSetting.spawnIntervalMax = float.Parse( items[index++], CultureInfo.InvariantCulture );
+            stageSetting.growingTime = float.Parse( items[index++], CultureInfo.InvariantCulture );
+            stageSetting.ripeTime = float.Parse( items[index++], CultureInfo.InvariantCulture );
+            stageSetting.scale = float.Parse( items[index++], CultureInfo.InvariantCulture );
 
             // A duplicate row overwrites the earlier one; only a warning is logged.
             stageSettings[stage - 1, level - 1] = stageSetting;

@@ -164,6 +164,14 @@ public class JobTests
             Assert.Equal(1, Play.Digits(shown, "HeaderUI/Score"));
             Assert.Contains("effect ScoreEffect(Clone)", shown);
         }
+        // Animals that reach the sea before their release delay free their spawn points too, so spawning goes on.
+        using (Play play = new Play())
+        {
+            play.ToMenu().Do("click StartButton", "wait 3");
+            foreach (var animal in GameManager.Instance.animals) animal.GetComponent<AnimalController>().releaseTimeAfterFaliling = 3f;
+            play.Do("click MissionStartButton", "toggle ImmortalToggle", "wait 40", "show");
+            Assert.Contains("Growing", play.Do("wait 5", "show"));
+        }
     }
 
     [Fact]
@@ -340,6 +348,15 @@ public class JobTests
             Assert.Contains("Successfully loaded data from " + server.Url, shown);
             Assert.Equal(9, Play.Digits(shown, "StartUI/Mission/ClearScore"));
         }
+        // The table's decimals read the same on a device whose locale writes a decimal comma.
+        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            using (Play play = new Play())
+                Assert.Contains("animal CatWhite(Clone)", play.StartRound().Do("wait 3", "show"));
+        }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
     }
 
     [Fact]

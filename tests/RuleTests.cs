@@ -65,7 +65,7 @@ public class RuleTests
 
             Assert.False(settings.Load(string.Join("\n", table.Split('\n').Where(l => !l.StartsWith("10,5,")))));
             Assert.False(settings.Load(table.Replace("1,1,2,0.7,0.1,CatWhite,1,", "1,1,2,0.7,0.1,CatWhite,1;1,")));
-            Assert.Throws<IndexOutOfRangeException>(() => settings.Load(table + "11,1,2,0.7,0.1,CatWhite,1,CatBlack,1,1,2,2,3,1\n"));
+            Assert.False(settings.Load(table + "11,1,2,0.7,0.1,CatWhite,1,CatBlack,1,1,2,2,3,1\n"));
             Assert.Throws<FormatException>(() => settings.Load(table.Replace("1,1,2,", "1,1,two,")));
             Assert.Throws<IndexOutOfRangeException>(() => settings.Load(table + "1,1,2,0.7\n"));
 
