@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -349,14 +350,14 @@ public class JobTests
             Assert.Equal(9, Play.Digits(shown, "StartUI/Mission/ClearScore"));
         }
         // The table's decimals read the same on a device whose locale writes a decimal comma.
-        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
-        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         try
         {
             using (Play play = new Play())
                 Assert.Contains("animal CatWhite(Clone)", play.StartRound().Do("wait 3", "show"));
         }
-        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 
     [Fact]
