@@ -82,7 +82,7 @@ public class AnimalController : MonoBehaviour {
     Transform effectTransform;
     Animator animator;
     AudioSource audioSource;
-    new Collider animalCollider;
+    Collider animalCollider;
     int spawnPointIndex;
     int animalIndex;
     float ripeStartTime;

@@ -184,7 +184,7 @@ public class AnimalManager : MonoBehaviour {
             // Only the first child is rescaled, leaving the root transform under the spawn point
             // untouched.
             if (obj.transform.childCount > 0)
-                obj.transform.GetChild(0).transform.localScale *= scale;
+                obj.transform.GetChild(0).localScale *= scale;
 
             var animalController = obj.GetComponent<AnimalController>();
             animalController.Init(spawnPointIndexInSpawnPointIndexes, right, index);

@@ -52,12 +52,11 @@ public class Failure01Manager : MonoBehaviour
         // name is matched against the prefab names in animals, not against a scene object.
         failure01Data = SequenceManager.Instance.GetFailure01Data();
 
-        var spawnAnimalNotherName = failure01Data.splashdownAnimalName;
         GameObject spawnAnimal = null;
 
         foreach (var listAnimal in animals )
         {
-            if (listAnimal.name == spawnAnimalNotherName)
+            if (listAnimal.name == failure01Data.splashdownAnimalName)
             {
                 spawnAnimal = Instantiate(listAnimal);
                 break;

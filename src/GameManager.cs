@@ -548,8 +548,7 @@ public class GameManager : MonoBehaviour {
 		float rightAnimalRateSum = 0f;
 		animalManager.rightAnimalProbabilities = new float[stageSetting.targetAnimalRates.Length];
 		foreach (float rate in stageSetting.targetAnimalRates) {
-			float f = (float)rate;
-			rightAnimalRateSum += f;
+			rightAnimalRateSum += rate;
 		}
 		for (int i = 0; i < stageSetting.targetAnimalRates.Length; i++) {
 			animalManager.rightAnimalProbabilities[i] = stageSetting.targetAnimalRates[i] / rightAnimalRateSum;
@@ -558,8 +557,7 @@ public class GameManager : MonoBehaviour {
 		float wrongAnimalRateSum = 0f;
 		animalManager.wrongAnimalProbabilities = new float[stageSetting.fakeAnimalRates.Length];
 		foreach (float rate in stageSetting.fakeAnimalRates) {
-			float f = (float)rate;
-			wrongAnimalRateSum += f;
+			wrongAnimalRateSum += rate;
 		}
 		for (int i = 0; i < stageSetting.fakeAnimalRates.Length; i++) {
 			animalManager.wrongAnimalProbabilities[i] = stageSetting.fakeAnimalRates[i] / wrongAnimalRateSum;

@@ -146,7 +146,7 @@ public class HeaderUIManager : MonoBehaviour {
 
 		SetScoreImages(currentScore, currentScore, currentScoreObjects);
 
-		var effect = (GameObject)Instantiate(scoreEffect, scoreEffectLocator.position, scoreEffectLocator.rotation);
+		var effect = Instantiate(scoreEffect, scoreEffectLocator.position, scoreEffectLocator.rotation);
 		var scale = effect.transform.localScale;
 		// The local scale is saved and restored because reparenting with the transform.parent
 		// setter keeps the world scale.

@@ -58,7 +58,7 @@ public class MyDebug : MonoBehaviour
         // are joined with no separator.
         if (Instance.debug == true)
         {
-            Instance.debugText.text += string.Empty + text;
+            Instance.debugText.text += text;
             Instance.lastPrintTime = Time.time;
         }
 
@@ -70,7 +70,7 @@ public class MyDebug : MonoBehaviour
     {
         if (Instance.debug == true)
         {
-            Instance.debugText.text += string.Empty + text;
+            Instance.debugText.text += text;
             Instance.lastPrintTime = Time.time;
         }
 
@@ -81,7 +81,7 @@ public class MyDebug : MonoBehaviour
     {
         if (Instance.debug == true)
         {
-            Instance.debugText.text += string.Empty + text;
+            Instance.debugText.text += text;
             Instance.lastPrintTime = Time.time;
         }
 

@@ -108,7 +108,7 @@ public class OldAnimalManager : MonoBehaviour
         // Stays -1 only if the free count and the flags disagree; in that case nothing is spawned.
         if (spawnPointIndex >= 0)
         {
-            GameObject animal = (GameObject)Instantiate(!right ? wrongAnimals[animalIndex] : rightAnimals[animalIndex], spawnPoints[spawnPointIndex].position, spawnPoints[spawnPointIndex].rotation);
+            GameObject animal = Instantiate(!right ? wrongAnimals[animalIndex] : rightAnimals[animalIndex], spawnPoints[spawnPointIndex].position, spawnPoints[spawnPointIndex].rotation);
             animal.GetComponent<OldAnimalController>().Init(spawnPointIndex, right, growingTouchEffect, grownEffect, (!right ? missHarvestEffect : harvestEffect), (!right ? null : scoreEffect));
             UseSpawnPoint(spawnPointIndex);
         }

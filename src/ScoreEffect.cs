@@ -78,7 +78,7 @@ public class ScoreEffect : MonoBehaviour {
 		} else if (moveType == MOVE_TYPE.ACCELERATE_AND_DECCELERATE) {
 			// With accel 4d/T², half the time covers d/2 speeding up and the other half d/2
 			// slowing down; for T = 0.5, accel is 16 times the distance.
-			Vector3 acceralate = ((target.transform.position - startPosition)-Vector3.zero) * (4.0f/(travelTime*travelTime));
+			Vector3 acceralate = (target.transform.position - startPosition) * (4.0f/(travelTime*travelTime));
 
 			float elapsedTime = Time.time - startTime;
 			// The finish callback fires once; after that the position is held at the target until

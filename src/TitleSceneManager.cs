@@ -79,7 +79,7 @@ public class TitleSceneManager : MonoBehaviour
                         // The screen point's z of 30 places the effect 30 units along the camera's
                         // forward direction so it appears in front of the camera.
                         Vector3 targetPos = camera.ScreenToWorldPoint(Input.mousePosition + Vector3.forward * 30.0f);
-                        GameObject touchEffectObject = (GameObject)Instantiate(touchEffect, targetPos, Quaternion.identity);
+                        GameObject touchEffectObject = Instantiate(touchEffect, targetPos, Quaternion.identity);
                         DestroyObject(touchEffectObject, 2.0f);
                     }
 

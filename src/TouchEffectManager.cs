@@ -53,7 +53,7 @@ public class TouchEffectManager : MonoBehaviour {
             // configured.
             position.z = touchEffectPositionZ;
 
-            var effect = Instantiate(touchEffect, position, Quaternion.identity) as GameObject;
+            var effect = Instantiate(touchEffect, position, Quaternion.identity);
             DontDestroyOnLoad(effect);
             Destroy(effect, 2);
         }
@@ -65,7 +65,7 @@ public class TouchEffectManager : MonoBehaviour {
             Vector3 position = uiCamera.ScreenToWorldPoint(Input.mousePosition);
             position.z = commonButtonClickedEffectPositionZ;
 
-            var effect = Instantiate(commonButtonClickedEffect, position, Quaternion.identity) as GameObject;
+            var effect = Instantiate(commonButtonClickedEffect, position, Quaternion.identity);
             DontDestroyOnLoad(effect);
             Destroy(effect, 2);
         }
