@@ -92,8 +92,8 @@ public class HeaderUIManager : MonoBehaviour {
 
 		//disable all cat images
 		for (int i = 1; i <= maxCatTypes; i++) {
-			GameObject ird = GetCatImageRoot(i);
-			ird.SetActive(false);
+			GameObject root = GetCatImageRoot(i);
+			root.SetActive(false);
 		}
 
 		//enable relative cat images
@@ -169,12 +169,12 @@ public class HeaderUIManager : MonoBehaviour {
 		}
 
 		int j = 0;
-		bool has1Digits = true;
+		bool first = true;
 		// The first digit is always drawn, so zero shows as "0". Values above 999 run past the
 		// three digit objects.
-		while (has1Digits || baseScore > 0) {
+		while (first || baseScore > 0) {
 			Image image = scoreObjects[j].GetComponent<Image>();
-			if (has1Digits || score > 0) {
+			if (first || score > 0) {
 				image.color = new Color(1f, 1f, 1f, 1f);
 				image.overrideSprite = numberSprites[score % 10];
 			} else {
@@ -185,7 +185,7 @@ public class HeaderUIManager : MonoBehaviour {
 			scoreObjects[j].SetActive(true);
 
 			j++;
-			has1Digits = false;
+			first = false;
 			score /= 10;
 			baseScore /= 10;
 		}

@@ -228,9 +228,9 @@ public class MenuUIManager : MonoBehaviour
 	void SetLevelImage()
 	{
 		int stageSelection = StageSelectManager.Instance.GetStageSelectionForUI();
-		int startLevels = SequenceManager.Instance.GetStartLevel( stageSelection );
+		int startLevel = SequenceManager.Instance.GetStartLevel( stageSelection );
 		// A start level of 1 uses levelSprites[0].
-		int arrayIndex = startLevels - 1;
+		int arrayIndex = startLevel - 1;
 		levelImage.overrideSprite = levelSprites[arrayIndex];
 		// ロックされていたら表示しない
 		if( SequenceManager.Instance.IsStageLocked( stageSelection ) ) {

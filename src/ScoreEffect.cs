@@ -78,7 +78,7 @@ public class ScoreEffect : MonoBehaviour {
 		} else if (moveType == MOVE_TYPE.ACCELERATE_AND_DECCELERATE) {
 			// With accel 4d/T², half the time covers d/2 speeding up and the other half d/2
 			// slowing down; for T = 0.5, accel is 16 times the distance.
-			Vector3 acceralate = (target.transform.position - startPosition) * (4.0f/(travelTime*travelTime));
+			Vector3 acceleration = (target.transform.position - startPosition) * (4.0f/(travelTime*travelTime));
 
 			float elapsedTime = Time.time - startTime;
 			// The finish callback fires once; after that the position is held at the target until
@@ -97,13 +97,13 @@ public class ScoreEffect : MonoBehaviour {
 			}
 
 			if (elapsedTime < travelTime * 0.5f) {
-				transform.position = startPosition + acceralate * (elapsedTime * elapsedTime * 0.5f);
+				transform.position = startPosition + acceleration * (elapsedTime * elapsedTime * 0.5f);
 			} else {
 				// In the second half, motion starts from the midpoint at speed a·T/2 and slows to
 				// 0 at T.
 				transform.position
 								= (startPosition + target.transform.position) * 0.5f
-								+ acceralate * ((travelTime*0.5f) * (elapsedTime - (travelTime * 0.5f)) - ((elapsedTime - (travelTime * 0.5f)) * (elapsedTime - (travelTime*0.5f)))*0.5f);
+								+ acceleration * ((travelTime*0.5f) * (elapsedTime - (travelTime * 0.5f)) - ((elapsedTime - (travelTime * 0.5f)) * (elapsedTime - (travelTime*0.5f)))*0.5f);
 			}
 		}
 	}
