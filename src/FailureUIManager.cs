@@ -58,7 +58,7 @@ public class FailureUIManager : MonoBehaviour
     // 最高スコア各桁画像
     public GameObject[] clearScoreObjects = new GameObject[maxScoreDigits];
     // 数字画像
-    public Sprite[] numberSprites = new Sprite[maxStages];
+    public Sprite[] numberSprites = new Sprite[10];
     // ステージ絵柄
     public Sprite[] stageSprites = new Sprite[maxStages];
     // レベル絵柄
@@ -324,10 +324,9 @@ public class FailureUIManager : MonoBehaviour
         }
 
         var digitCount = 0;
-        // maxStages serves as base 10 here, with numberSprites indexed 0 to 9. Digits run from
-        // least significant up; for example, 205 fills slots 0, 1 and 2 with 5, 0 and 2. At least
-        // one slot is always drawn, so 0 shows as "0".
-        for (var digitFirst = true; digitFirst || baseScore > 0; baseScore /= maxStages)
+        // Digits run from least significant up; for example, 205 fills slots 0, 1 and 2 with 5, 0
+        // and 2. At least one slot is always drawn, so 0 shows as "0".
+        for (var digitFirst = true; digitFirst || baseScore > 0; baseScore /= 10)
         {
             // The score must have no more digits than scoreObjects has slots (3 by default, so 999
             // at most), and it must not be negative.
@@ -341,7 +340,7 @@ public class FailureUIManager : MonoBehaviour
                 image.color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
 
                 // 数字の画像を取得
-                image.overrideSprite = numberSprites[score % maxStages];
+                image.overrideSprite = numberSprites[score % 10];
             }
             else
             {
@@ -357,7 +356,7 @@ public class FailureUIManager : MonoBehaviour
             digitCount++;
 
             digitFirst = false;
-            score /= maxStages;
+            score /= 10;
         }
     }
 

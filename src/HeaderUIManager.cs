@@ -48,7 +48,7 @@ public class HeaderUIManager : MonoBehaviour {
 	public GameObject[] currentScoreObjects = new GameObject[maxScoreDigits];
 	public GameObject[] clearScoreObjects = new GameObject[maxScoreDigits];
 
-	public Sprite[] numberSprites = new Sprite[maxStages];
+	public Sprite[] numberSprites = new Sprite[10];
 
 	public Sprite[] stageSprites = new Sprite[maxStages];
 	public Sprite[] levelSprites = new Sprite[maxLevels];

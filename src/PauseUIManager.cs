@@ -39,8 +39,8 @@ public class PauseUIManager : MonoBehaviour {
 	public Sprite[] catSprites;
 
 	// スコア数字画像
-	public GameObject[] currentScoreObjects = new GameObject[3];
-	public GameObject[] clearScoreObjects = new GameObject[3];
+	public GameObject[] currentScoreObjects = new GameObject[maxScoreDigits];
+	public GameObject[] clearScoreObjects = new GameObject[maxScoreDigits];
 	public Sprite[] numberSprites = new Sprite[10];
 
 	// キャット最大数

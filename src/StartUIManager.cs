@@ -32,7 +32,7 @@ public class StartUIManager : MonoBehaviour {
 	public Image[] cat6Images = new Image[6];
 	public Sprite[] catSprites;
     // クリアスコア
-    public GameObject[] clearScoreObjects = new GameObject[3];
+    public GameObject[] clearScoreObjects = new GameObject[maxClearScoreDigits];
 	public Sprite[] numberSprites = new Sprite[10];
 
 	// キャット最大数

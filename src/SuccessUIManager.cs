@@ -20,13 +20,13 @@ public class SuccessUIManager : MonoBehaviour {
 	public GameObject shareButton;
 
     // スコア・ステージ・レベル画像
-	public GameObject[] currentScoreObjects = new GameObject[3];
-	public GameObject[] clearScoreObjects = new GameObject[3];
+	public GameObject[] currentScoreObjects = new GameObject[maxScoreDigits];
+	public GameObject[] clearScoreObjects = new GameObject[maxScoreDigits];
 	public Sprite[] numberSprites = new Sprite[10];
 	public Image stageImage;
-	public Sprite[] stageSprites = new Sprite[10];
+	public Sprite[] stageSprites = new Sprite[maxStages];
 	public Image levelImage;
-	public Sprite[] levelSprites = new Sprite[5];
+	public Sprite[] levelSprites = new Sprite[maxLevels];
 
 	// キャット画像
 	public GameObject cat1ImageRoot;
@@ -170,9 +170,8 @@ public class SuccessUIManager : MonoBehaviour {
 	}
 	// レベル設定
 	public void SetLevel (int level) {
-		// Level 5 is the last of maxLevels; it shows a single tap button in place of next and
-		// quit.
-		if (level == 5) {
+		// The last level shows a single tap button in place of next and quit.
+		if (level == maxLevels) {
 			nextButton.SetActive (false);
 			quitButton.SetActive (false);
 			tapButton.SetActive (true);
@@ -199,15 +198,14 @@ public class SuccessUIManager : MonoBehaviour {
 
 		// 数字設定
 		int offsetIndex = 0;
-		// maxStages is 10 here and acts as the decimal base: with 305, the slots show 5, 0, 3. If
-		// the constant changed, the digits would break.
-		for (bool first=true;first || baseScore > 0;first=false,score /= maxStages, baseScore /= maxStages) {
+		// Digits are written lowest first: with 305, the slots show 5, 0, 3.
+		for (bool first=true;first || baseScore > 0;first=false,score /= 10, baseScore /= 10) {
 			Image img = scoreObjects [offsetIndex].GetComponent<Image> ();
 			// When score and baseScore are equal, every slot is visible; the blank branch is
 			// reached only if score runs out of digits before baseScore.
 			if (first == true || score > 0) {
 				img.color = new Color(1f,1f,1f,1f);
-				img.overrideSprite = numberSprites [score % maxStages];
+				img.overrideSprite = numberSprites [score % 10];
 			} else {
 				img.color = new Color(1f,1f,1f,0f);
 				img.overrideSprite = null;
