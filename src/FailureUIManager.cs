@@ -234,8 +234,7 @@ public class FailureUIManager : MonoBehaviour
             var images = GetCatImageArray(i);
             // Every layout from 1 to 6 is cleared and hidden, so sprites from an earlier failure
             // never show in a layout that is not used this time.
-            var spriteIndex = 0;
-            for (; spriteIndex < images.Length; spriteIndex++)
+            for (var spriteIndex = 0; spriteIndex < images.Length; spriteIndex++)
             {
                 // スプライト未設定
                 images[spriteIndex].overrideSprite = null;
@@ -260,8 +259,7 @@ public class FailureUIManager : MonoBehaviour
             for (var spriteIndex = 0; spriteIndex < catSprites.Length; spriteIndex++)
             {
                 // 指定した絵柄と同じか
-                var name = catNames[nameIndex];
-                if (catSprites[spriteIndex].name == name)
+                if (catSprites[spriteIndex].name == catNames[nameIndex])
                 {
                     catSprite = catSprites[spriteIndex];
                     break;
